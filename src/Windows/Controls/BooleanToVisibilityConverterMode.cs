@@ -1,0 +1,13 @@
+namespace Obrotro.Windows.Controls
+{
+    public enum BooleanToVisibilityConverterMode
+    {
+        FalseCollapsed,
+
+        FalseHidden,
+
+        TrueCollapsed,
+
+        TrueHidden,
+    }
+}

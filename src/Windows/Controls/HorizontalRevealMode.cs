@@ -1,0 +1,13 @@
+namespace Obrotro.Windows.Controls
+{
+    public enum HorizontalRevealMode
+    {
+        None,
+
+        FromLeftToRight,
+
+        FromRightToLeft,
+
+        FromCenterToEdge,
+    }
+}

@@ -1,0 +1,11 @@
+namespace Obrotro.Windows.Controls
+{
+    public enum NumericTextBoxType
+    {
+        Any,
+
+        Integer,
+        
+        Decimal,
+    }
+}

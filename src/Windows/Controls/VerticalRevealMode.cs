@@ -1,0 +1,13 @@
+namespace Obrotro.Windows.Controls
+{
+    public enum VerticalRevealMode
+    {
+        None,
+
+        FromTopToBottom,
+
+        FromBottomToTop,
+
+        FromCenterToEdge,
+    }
+}

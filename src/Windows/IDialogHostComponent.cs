@@ -1,0 +1,7 @@
+namespace Obrotro.Windows
+{
+    public interface IDialogHostComponent
+    {
+        bool Show(nint parentHandle);
+    }
+}
