@@ -2,7 +2,7 @@ namespace Obrotro.Windows
 {
     using System;
 
-    public enum CtxMessageBoxButton
+    public enum GalretiaMessageBoxButton
     {
         OK,
         OKCancel,
@@ -10,7 +10,7 @@ namespace Obrotro.Windows
         YesNoCancel,
     }
 
-    public enum CtxMessageBoxIcon
+    public enum GalretiaMessageBoxIcon
     {
         Error,
         Warning,
@@ -19,7 +19,7 @@ namespace Obrotro.Windows
     }
 
     [Flags]
-    public enum CtxMessageBoxOptions
+    public enum GalretiaMessageBoxOptions
     {
         None                  = 0,
         DefaultDesktopOnly    = 0x00000001,
@@ -28,7 +28,7 @@ namespace Obrotro.Windows
         ServiceNotification   = 0x00000008
     }
     
-    public enum CtxMessageBoxResult
+    public enum GalretiaMessageBoxResult
     {
         OK,
         Cancel,

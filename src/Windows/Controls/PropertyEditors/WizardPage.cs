@@ -178,7 +178,7 @@ namespace Obrotro.Windows.Controls.PropertyEditors
 
         private void UpdateState()
         {
-            this.State = this.IsCompleted ? PropertyEditorPageState.Completed : this.IsSelected ? PropertyEditorPageState.Selected : PropertyEditorPageState.Unselected;
+            this.State = this.IsCompleted ? PropertyEditorPageState.Completed : this.IsSelected ? PropertyEditorPageState.Selected : PropertyEditorPageState.Default;
         }
 
         #endregion
