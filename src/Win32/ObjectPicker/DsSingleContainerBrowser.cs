@@ -141,6 +141,10 @@ namespace Obrotro.Win32.ObjectPicker
         {
             // The owner handle stays in the shared struct until a later call replaces it.
             _dsBrowseInfo.DlgOwner = parent;
+            // The native call writes into Path and ObjectClass and leaves each only as long as what
+            // it wrote: both get a full MAX_PATH buffer again before every call.
+            Path = Path;
+            _dsBrowseInfo.ObjectClass = new string(new char[MAX_PATH]);
 
             var result = NativeMethods.DsBrowseForContainerW(ref _dsBrowseInfo);
             System.Diagnostics.Trace.WriteLine("The return code is " + result);
