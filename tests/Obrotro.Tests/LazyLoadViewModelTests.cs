@@ -12,11 +12,14 @@ namespace Obrotro.Tests
             private readonly SemaphoreSlim _begun = new SemaphoreSlim(0);
 
             public int LoadCount;
+            public bool Throws;
 
             protected override void BeginLoad()
             {
                 Interlocked.Increment(ref LoadCount);
                 _begun.Release();
+                if (Throws)
+                    throw new InvalidOperationException();
             }
 
             public bool WaitForLoad()
@@ -62,6 +65,20 @@ namespace Obrotro.Tests
             last.Finish(true);
             Assert.Equal(0, dropped.LoadCount);
             Assert.False(dropped.HasBeenLazyLoaded);
+        }
+
+        [Fact]
+        public void LoadThatThrowsCountsAsFailedAndTheQueueGoesOn()
+        {
+            var throwing = new LoadingViewModel { Throws = true };
+            var next = new LoadingViewModel();
+            throwing.IsActive = true;
+            Assert.True(throwing.WaitForLoad());
+            next.IsActive = true;
+
+            Assert.True(next.WaitForLoad());
+            next.Finish(true);
+            Assert.False(throwing.HasBeenLazyLoaded);
         }
 
         [Fact]

@@ -73,7 +73,15 @@ public abstract class LazyLoadViewModel : ActivateAwareViewModel
             return;
         }
 
-        viewModel.BeginLoad();
+        try
+        {
+            viewModel.BeginLoad();
+        }
+        catch (Exception)
+        {
+            // A load that throws counts as failed, so the queue goes on with the next view model.
+            viewModel.EndLoad(false);
+        }
     }
 
     protected virtual void EndLoad(bool success)
