@@ -47,6 +47,28 @@ namespace Obrotro.Tests
         }
 
         [Fact]
+        public void PagesAddedOrRemovedAroundTheSelectedPageKeepItSelected()
+        {
+            var first = new WizardPage();
+            var selected = new WizardPage();
+            var wizard = NewWizard(first, selected);
+            wizard.NextButton.Execute();
+
+            var inserted = new WizardPage();
+            wizard.Pages.Insert(0, inserted);
+            Assert.Equal(2, wizard.SelectedPageIndex);
+            Assert.Equal(PropertyEditorPageState.Completed, inserted.State);
+            Assert.Equal(PropertyEditorPageState.Selected, selected.State);
+
+            wizard.Pages.Add(new WizardPage());
+            Assert.True(wizard.NextButton.ActualIsEnabled);
+
+            wizard.Pages.Remove(first);
+            Assert.Equal(1, wizard.SelectedPageIndex);
+            Assert.Same(selected, wizard.SelectedPage);
+        }
+
+        [Fact]
         public void PageOrWizardFuncVetoesTheMove()
         {
             var first = new WizardPage { NextFunc = p => false };

@@ -1,6 +1,7 @@
 namespace Obrotro.Windows.Controls.PropertyEditors {
 using System;
 using System.Collections.Generic;
+using System.Collections.Specialized;
 using System.ComponentModel;
 using System.Linq;
 using System.Linq.Expressions;
@@ -18,6 +19,12 @@ using Obrotro.Collections;
             IsOrientationPaneVisible = true;
             IsNavigationPaneVisible = true;
             Pages = new PropertyEditorPageCollection(PagesCleared, PageInserted, PageRemoved, PageSet);
+            // The page hooks run before the list changes; once it has, the index follows the
+            // selected page and the buttons are updated over the new list.
+            ((INotifyCollectionChanged)Pages).CollectionChanged += (s, e) => {
+                PropertyBag.Set<int>(() => this.SelectedPageIndex, Pages.IndexOf(SelectedPage));
+                Update();
+            };
             SelectedPageIndex = -1;
         }
 
