@@ -34,10 +34,12 @@ namespace Obrotro.Win32.ObjectPicker
 
         public override int GetHashCode()
         {
-            // The point of a hash code is that it can be fast to check. However, unless we expose the length of the
-            // SID we need to constrain it to 32 bits. That's probably not worth the effort.
-            // We'll just inefficiently expose the raw data pointer.
-            return _data.GetHashCode();
+            // Equal SIDs hold equal bytes, so the hash is taken over them: 8 bytes of revision,
+            // sub-authority count and identifier authority, then 4 bytes for each sub-authority.
+            int hash = 0;
+            for (int offset = 0; offset < 8 + 4 * Marshal.ReadByte(_data, 1); offset += 4)
+                hash = hash * 31 + Marshal.ReadInt32(_data, offset);
+            return hash;
         }
         #endregion
 
@@ -47,8 +49,8 @@ namespace Obrotro.Win32.ObjectPicker
             // Accept one SID data object.
             IntPtr ptr = Marshal.AllocHGlobal(data.Length);
             Marshal.Copy(data, 0, ptr, data.Length);
-            // Init checks the copied bytes with IsValidSid and throws ArgumentException when they
-            // are not a valid SID, so a constructed instance always holds a checked SID.
+            // Init checks the copied bytes with IsValidSid and, when they are not a valid SID, frees
+            // the copy and throws ArgumentException, so a constructed instance always holds a checked SID.
             Init(ptr);
         }
 
@@ -145,7 +147,10 @@ namespace Obrotro.Win32.ObjectPicker
         private void Init(IntPtr ptr)
         {
             if (!NativeMethods.IsValidSid(ptr))
+            {
+                Marshal.FreeHGlobal(ptr);
                 throw new ArgumentException("Invalid Sid");
+            }
 
             _data = ptr;
         }
