@@ -149,7 +149,7 @@ namespace Obrotro.Windows.Controls
 
             IComparable yComparable = y as IComparable;
             if (yComparable != null)
-                return yComparable.CompareTo(x);
+                return -yComparable.CompareTo(x);
 
             if (x != null && y != null)
             {
