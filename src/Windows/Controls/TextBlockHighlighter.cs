@@ -26,10 +26,27 @@ namespace Obrotro.Windows.Controls {
 			TextBlock tb = (TextBlock)d;
 			if (e.OldValue == null && e.NewValue != null) {
 				_textBlockPropertyDescriptor.AddValueChanged(tb, OnTextChanged);
+				tb.Loaded += OnLoaded;
+				tb.Unloaded += OnUnloaded;
 			} else if (e.OldValue != null && e.NewValue == null) {
 				_textBlockPropertyDescriptor.RemoveValueChanged(tb, OnTextChanged);
+				tb.Loaded -= OnLoaded;
+				tb.Unloaded -= OnUnloaded;
 			}
 			UpdateHighlight(tb);
+		}
+
+		// The descriptor holds each text block that it watches: it lets go of one that leaves the
+		// window, so that it can be collected, and watches it again when it comes back.
+		private static void OnLoaded(object sender, RoutedEventArgs e) {
+			TextBlock tb = (TextBlock)sender;
+			_textBlockPropertyDescriptor.RemoveValueChanged(tb, OnTextChanged);
+			_textBlockPropertyDescriptor.AddValueChanged(tb, OnTextChanged);
+			UpdateHighlight(tb);
+		}
+
+		private static void OnUnloaded(object sender, RoutedEventArgs e) {
+			_textBlockPropertyDescriptor.RemoveValueChanged(sender, OnTextChanged);
 		}
 
 		private static readonly DependencyPropertyDescriptor _textBlockPropertyDescriptor =
