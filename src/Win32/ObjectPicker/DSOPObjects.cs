@@ -5,7 +5,7 @@ namespace Obrotro.Win32.ObjectPicker
 
     [Serializable]
     [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Auto)]
-    internal struct Dsop_SCOPE_INIT_INFO
+    internal struct DSOP_SCOPE_INIT_INFO
     {
         public uint cbSize;
 
@@ -25,7 +25,7 @@ namespace Obrotro.Win32.ObjectPicker
     }
 
     [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Auto)]
-    internal struct Dsop_INIT_INFO
+    internal struct DSOP_INIT_INFO
     {
         public uint cbSize;
 
@@ -43,7 +43,7 @@ namespace Obrotro.Win32.ObjectPicker
     }
 
     [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Auto)]
-    internal struct Dsop_UPLEVEL_FILTER_FLAGS
+    internal struct DSOP_UPLEVEL_FILTER_FLAGS
     {
         public uint flBothModes;
 
@@ -55,7 +55,7 @@ namespace Obrotro.Win32.ObjectPicker
     [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Auto)]
     internal struct DsopFilterFlags
     {
-        public Dsop_UPLEVEL_FILTER_FLAGS Uplevel;
+        public DSOP_UPLEVEL_FILTER_FLAGS Uplevel;
 
         public uint flDownlevel;
     }

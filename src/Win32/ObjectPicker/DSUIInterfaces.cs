@@ -8,7 +8,7 @@ namespace Obrotro.Win32.ObjectPicker
     internal interface IDsObjectPicker
     {
         [PreserveSig]
-        int Initialize(ref Dsop_INIT_INFO pInitInfo);
+        int Initialize(ref DSOP_INIT_INFO pInitInfo);
 
         [PreserveSig]
         int InvokeDialog(nint hwnd, out IDataObjectInterop lpDataObject);
