@@ -8,7 +8,7 @@ namespace Obrotro.Win32.ObjectPicker
         public const int E_UNEXPECTED = unchecked((int)0x8000FFFF);
         public const int DV_E_FORMATETC = unchecked((int)0x80040064);
         public const int DV_E_TYMED = unchecked((int)0x80040069);
-        public const int DV_E_DVASPECT = unchecked((int)0x8004006C - 1);
+        public const int DV_E_DVASPECT = unchecked((int)0x8004006B);
         public const int E_INVALIDARG = unchecked((int)0x80070057);
         public const int E_OUTOFMEMORY = unchecked((int)0X8007000E);
     }
