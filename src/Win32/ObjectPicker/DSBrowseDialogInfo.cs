@@ -4,7 +4,7 @@ namespace Obrotro.Win32.ObjectPicker
     using System.Diagnostics.CodeAnalysis;
     using System.Runtime.InteropServices;
 
-    internal delegate int BffCallback(nint hwnd, uint uMsg, nint lParam, nint rParam);
+    internal delegate int BffCallback(nint hwnd, uint uMsg, nint lParam, nint lpData);
 
     internal enum AdsFormat
     {
