@@ -133,15 +133,15 @@ namespace Obrotro.Windows
             }
 
             // translate the message box options to win forms message box options
-            var options1 = (Forms.MessageBoxOptions)0;
+            var options = (Forms.MessageBoxOptions)0;
             if (IsOptionSet(this.Options, GalretiaMessageBoxOptions.DefaultDesktopOnly))
-                options1 |= Forms.MessageBoxOptions.DefaultDesktopOnly;
+                options |= Forms.MessageBoxOptions.DefaultDesktopOnly;
             if (IsOptionSet(this.Options, GalretiaMessageBoxOptions.RightAlign))
-                options1 |= Forms.MessageBoxOptions.RightAlign;
+                options |= Forms.MessageBoxOptions.RightAlign;
             if (IsOptionSet(this.Options, GalretiaMessageBoxOptions.RtlReading))
-                options1 |= Forms.MessageBoxOptions.RtlReading;
+                options |= Forms.MessageBoxOptions.RtlReading;
             if (IsOptionSet(this.Options, GalretiaMessageBoxOptions.ServiceNotification))
-                options1 |= Forms.MessageBoxOptions.ServiceNotification;
+                options |= Forms.MessageBoxOptions.ServiceNotification;
 
             // show the windows forms message box
             var winFormsResult = Forms.MessageBox.Show(
@@ -151,7 +151,7 @@ namespace Obrotro.Windows
                 ((ReverseDictionary<Forms.MessageBoxButtons, GalretiaMessageBoxButton>)ButtonsMap)[this.Buttons],
                 ((ReverseDictionary<Forms.MessageBoxIcon, GalretiaMessageBoxIcon>)IconMap)[this.Icon],
                 defaultButton,
-                options1);
+                options);
 
             // translate the winforms result to the message box result
             this.Result = ResultMap[winFormsResult];
