@@ -20,8 +20,7 @@ using System.Globalization;
                     indentWidth = double.Parse((string)parameter, CultureInfo.InvariantCulture);
                 }
             }
-            double result = indentCount * indentWidth;
-            return result;
+            return indentCount * indentWidth;
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture) {
