@@ -61,9 +61,9 @@ namespace Obrotro.Windows.Controls.PropertyEditors
                     this.UpdatedAction();
                     break;
             }
-            var ph = this.PropertyChanged;
-            if (ph != null)
-                ph(this, new PropertyChangedEventArgs(propertyName));
+            var handler = this.PropertyChanged;
+            if (handler != null)
+                handler(this, new PropertyChangedEventArgs(propertyName));
         }
 
         #endregion
