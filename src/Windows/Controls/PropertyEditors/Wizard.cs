@@ -129,10 +129,10 @@ namespace Obrotro.Windows.Controls.PropertyEditors
             string text = null;
             if (this.SelectedWizardPage != null)
             {
-                var pageItem = pageButtonFunc();
-                isEnabled = pageItem.IsEnabled;
-                isVisible = pageItem.IsVisible;
-                text = pageItem.Text;
+                var pageButton = pageButtonFunc();
+                isEnabled = pageButton.IsEnabled;
+                isVisible = pageButton.IsVisible;
+                text = pageButton.Text;
             }
             var actualIsEnabledValue = PropertyEditorHelper.GetEffectiveButtonEnabledValue(isAllowed, ownerButton.IsEnabled, ownerButton.IsVisible, isEnabled, isVisible);
             var actualIsVisibleValue = PropertyEditorHelper.GetEffectiveButtonVisibleValue(ownerButton.IsVisible, isVisible);
